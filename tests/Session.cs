@@ -1,0 +1,25 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// A run of the player (the start) with its printed lines; no script may throw in it.
+public abstract class Session : IDisposable
+{
+	protected readonly List<string> Lines = new List<string>();
+	protected Player Player;
+
+	protected void Start(int width = 1920, int height = 1080) => Player = new Player(width, height, Lines.Add);
+
+	protected void Run(params string[] commands)
+	{
+		foreach (var command in commands) Player.Run(command);
+	}
+
+	protected static T Get<T>(string name) => Engine.Objects.First(o => o.name == name).GetComponent<T>();
+
+	protected static bool Active(string name) => Engine.Objects.Any(o => o.name == name && o.activeInHierarchy);
+
+	public void Dispose() => Assert.DoesNotContain(Lines, l => l.StartsWith("exception") || l.StartsWith("error"));
+}
