@@ -53,7 +53,6 @@ public class Player
 				case "key" when a.Length == 2 && a[1] == "Escape":
 					Input.keyDown = KeyCode.Escape;
 					Frame();
-					Input.keyDown = KeyCode.None;
 					break;
 				case "pageerror" when a.Length == 1:
 					var view = Engine.Objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<UniWebView>()).FirstOrDefault(v => v);
@@ -74,9 +73,14 @@ public class Player
 	static float N(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 	static Vector2 P(string x, string y) => new Vector2(N(x), N(y));
 
+	// Runs a frame, then one more after a scene load so that the new scene starts; key presses and
+	// mouse downs and ups last one frame.
 	static void Frame()
 	{
-		while (Engine.Frame()) { }
+		bool loaded = Engine.Frame();
+		Input.keyDown = KeyCode.None;
+		Input.mouseDown = Input.mouseUp = false;
+		while (loaded) loaded = Engine.Frame();
 	}
 
 	static void Catch(UnityEngine.Object source, string what, Action action)
@@ -121,7 +125,6 @@ public class Player
 		Touches(at, at, TouchPhase.Began);
 		Input.mouseDown = Input.mouseHeld = true;
 		Frame();
-		Input.mouseDown = false;
 		for (int k = 1; k <= steps; k++)
 		{
 			var next = start.Select((p, i) => p + (end[i] - p) * ((float)k / steps)).ToArray();

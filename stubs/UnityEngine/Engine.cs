@@ -52,12 +52,17 @@ namespace UnityEngine
 		public static bool Frame()
 		{
 			var behaviours = objects.ToArray().SelectMany(o => o.components.OfType<MonoBehaviour>().ToArray()).ToArray();
-			foreach (var b in behaviours)
-				if (b && !b.started && b.isActiveAndEnabled)
-				{
-					b.started = true;
-					Call(b, "Start");
-				}
+			// A Start can activate others of the frame's behaviours; they start before the Updates too.
+			for (bool again = true; again;)
+			{
+				again = false;
+				foreach (var b in behaviours)
+					if (b && !b.started && b.isActiveAndEnabled)
+					{
+						b.started = again = true;
+						Call(b, "Start");
+					}
+			}
 			foreach (var b in behaviours)
 				if (b && b.started && b.isActiveAndEnabled)
 					Call(b, "Update");

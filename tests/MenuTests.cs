@@ -1,0 +1,125 @@
+using UnityEngine;
+using Xunit;
+
+public class MenuTests : Session
+{
+	void OpenAtlas(params string[] then)
+	{
+		Start();
+		Run("press Button_Start", "wait 1"); // the start's zoom-out tween runs for 1 s
+		Run(then);
+	}
+
+	[Theory]
+	[InlineData("press Button_Home")]
+	[InlineData("press Button_LogoHome")]
+	[InlineData("key Escape")]
+	public void HomeButtonsAndTheBackKeyGoHome(string command)
+	{
+		OpenAtlas(command);
+		Assert.Equal("scene loaded: Home", Lines[^1]);
+		Assert.False(Player.Quit);
+	}
+
+	[Fact]
+	public void HelpShowsAtStartPagesAndHonoursNeverShowAtTheNextLoad()
+	{
+		OpenAtlas();
+		Assert.True(Active("HelpPanel"));
+		var slides = Get<RectTransform>("Slides");
+		var width = Get<RectTransform>("UI_Canvas").sizeDelta.x;
+		void Page(int n)
+		{
+			Run("wait 0.6");
+			Assert.Equal(-width * (n - 1), slides.anchoredPosition.x, 2);
+			Assert.Equal(Get<Transform>("Dot_" + n).position, Get<Transform>("Dot_Marker").position);
+		}
+		Run("drag 900 500 1100 500");
+		Page(1); // a flick before the first slide
+		Run("drag 1500 500 900 500");
+		Page(1); // slow, under half a slide
+		Run("drag 1500 500 700 500");
+		Page(2); // slow, past half a slide
+		Run("drag 1000 500 900 500", "drag 1000 500 900 500");
+		Page(3); // flicks, the second past the last slide
+
+		Run("press Button_CloseHelp");
+		Assert.False(Active("HelpPanel"));
+		Run("press Button_ShowHelp", "press Toggle_NeverShow");
+		Assert.True(Active("HelpPanel"));
+		Assert.Equal(1, PlayerPrefs.GetInt("NeverShow_3DSkullAtlas"));
+		Assert.False(PlayerPrefs.HasKey("NeverShow_Home"));
+
+		Run("press Button_Home", "press Button_Start");
+		Assert.False(Active("HelpPanel"));
+		Assert.True(Get<UnityEngine.UI.Toggle>("Toggle_NeverShow").isOn);
+	}
+
+	[Fact]
+	public void QualityShowsTheLoaderSetsAndSavesTheLevelAndTheNextLoadRestoresIt()
+	{
+		OpenAtlas("press Toggle_Quality");
+		Assert.True(Active("LoaderCanvas(Clone)"));
+		Run("wait 0.1");
+		Assert.Equal(1, QualitySettings.GetQualityLevel());
+		Assert.Equal(1, PlayerPrefs.GetInt("GraphicQuality"));
+		Run("wait 0.5");
+		Assert.False(Active("LoaderCanvas(Clone)"));
+
+		Run("key Escape", "press Button_Start");
+		Assert.Equal(1, QualitySettings.GetQualityLevel());
+		Assert.True(Get<UnityEngine.UI.Toggle>("Toggle_Quality").isOn);
+		Run("press Toggle_Quality", "wait 0.2");
+		Assert.Equal(0, PlayerPrefs.GetInt("GraphicQuality"));
+	}
+
+	[Fact]
+	public void OneFingerOrbitsWithInertiaWithinTheVerticalLimits()
+	{
+		OpenAtlas("press Button_CloseHelp", "drag 900 500 1100 500");
+		var controls = Get<Script_CameraControls>("SkullAtlas");
+		var camera = Get<Transform>("OrbitCamera");
+		float turned = controls.RotAmount.x;
+		Assert.True(turned > 0);
+		Run("wait 1");
+		Assert.True(controls.RotAmount.x > turned); // it coasts on
+		Assert.Equal(0f, Script_CameraControls.CamSpeed);
+		var still = camera.position;
+		Run("wait 0.5");
+		Assert.Equal(still, camera.position); // and stops
+		Assert.True(camera.position.x < 0);
+
+		Run("drag 900 100 900 1000", "drag 900 100 900 1000", "wait 1");
+		Assert.Equal(90f, controls.RotAmount.y);
+		Assert.Equal(-59f, camera.position.y, 3); // right below the head
+	}
+
+	[Fact]
+	public void PinchZoomsWithinFov5To25()
+	{
+		OpenAtlas("press Button_CloseHelp", "pinch 960 540 100 400");
+		var camera = Get<Camera>("OrbitCamera");
+		Assert.InRange(camera.fieldOfView, 5.1f, 24.9f);
+		Run("pinch 960 540 100 900");
+		Assert.Equal(5f, camera.fieldOfView);
+		Run("pinch 960 540 900 100", "pinch 960 540 900 100");
+		Assert.Equal(25f, camera.fieldOfView);
+	}
+
+	[Fact]
+	public void TwoFingersMovingTogetherPan()
+	{
+		OpenAtlas("press Button_CloseHelp");
+		var pan = Get<Transform>("CameraPanDummy");
+		// The player has no command for it: two fingers move up together, as the host reports them.
+		for (int i = 0; i < 10; i++)
+		{
+			Input.touches = new[] { new Touch { position = new Vector2(900, 500 + 20 * i), deltaPosition = new Vector2(0, 20), phase = TouchPhase.Moved },
+				new Touch { position = new Vector2(1000, 500 + 20 * i), deltaPosition = new Vector2(0, 20), phase = TouchPhase.Moved } };
+			Engine.Frame();
+		}
+		Assert.True(pan.localPosition.y < -1);
+		Assert.Equal(0f, pan.localPosition.x, 3);
+		Assert.Equal(25f, Get<Camera>("OrbitCamera").fieldOfView);
+	}
+}
