@@ -168,7 +168,8 @@ public class Player
 		Scrollbar x => $"Scrollbar {x.value:0.##}",
 		Image x => $"Image {x.color}",
 		Camera x => $"Camera rect={x.rect} fov={x.fieldOfView:0.##} near={x.nearClipPlane:0.##}",
-		Renderer x => $"{x.GetType().Name} {(x.enabled ? "enabled" : "disabled")} material={x.sharedMaterial?.name}",
+		Renderer x => $"{x.GetType().Name} {(x.enabled ? "enabled" : "disabled")} material={x.sharedMaterial?.name}" +
+			$" _AreaAmount={x.sharedMaterial?.GetFloat("_AreaAmount"):0.##} _MainPower={x.sharedMaterial?.GetFloat("_MainPower"):0.##}",
 		MeshFilter x => $"MeshFilter mesh={x.mesh?.name ?? "none"}",
 		Collider x => $"{x.GetType().Name} {(x.enabled ? "enabled" : "disabled")}",
 		Animation x => $"Animation Explode time={x["Explode"].time:0.##}",

@@ -73,7 +73,7 @@ public static class Scenes
 
 		// Labels: "Name x y z", then "Child x y z" for each anchor the label has.
 		var labels = Node("HeadLabels", null, Vector3.zero);
-		Labels(labels, "Bones_Labels", "FrontalBone_Label 0 4 -4.9", "ParietalBoneLeft_Label 4.4 5 0", "ParietalBoneRight_Label -4.4 5 0",
+		Labels(labels, "Bones_Labels", "FrontalBone_Label 0 3 -4.9", "ParietalBoneLeft_Label 4.4 5 0", "ParietalBoneRight_Label -4.4 5 0",
 			"OccipitalBone_Label 0 3 4.9", "Mandible_Label 0 -3 -4.9");
 		var details = Node("BonesDetails_Labels", labels, Vector3.zero);
 		Labels(details, "FrontalBone_Details", "FrontalBone_Glabella 0 1.5 -4.9", "FrontalBone_SupraorbitalMargin 2 1 -4.9");
@@ -83,7 +83,7 @@ public static class Scenes
 		Labels(details, "Mandible_Details", "Mandible_MentalProtuberance 0 -4.5 -4.9", "Mandible_MentalForamen 2 -3.5 -4.9");
 		Labels(labels, "Craniometric_Labels", "Nasion 0 0.5 -4.9", "Bregma 0 5.9 -3.1", "Gnathion 0 -4.9 -4.9");
 		Labels(labels, "General_Labels", "Orbit 0 1 -4.9 Orbit_1 -2 1 -4.9 Orbit_2 2 1 -4.9", "Forehead 0 4.5 -4.9", "Chin 1 -4.5 -4.9");
-		Labels(labels, "Sutures_Labels", "CoronalSuture 4 5 -2.9", "CoronalSuture_BIS -4 5 -2.9", "LambdoidSuture 4 4 2.9");
+		Labels(labels, "Sutures_Labels", "CoronalSuture 4.4 5 -2.9", "CoronalSuture_BIS -4.4 5 -2.9", "LambdoidSuture 4 4 2.9");
 		Labels(labels, "SkullBase_AnteriorCranialFossa", "CribriformPlate 0 0.3 -3.1", "OrbitalPlate 2 0.3 -3.1");
 		Labels(labels, "SkullBase_MiddleCranialFossa", "SellaTurcica 0 0.5 -2.6", "ForamenOvale 3.1 0.5 0");
 		Labels(labels, "SkullBase_PosteriorCranialFossa", "ForamenMagnum 0 0.5 2.6", "InternalOccipitalProtuberance 0 2 3.1");
