@@ -70,7 +70,7 @@ public class Player
 		catch (FormatException) { print("error: not a number in: " + line.Trim()); }
 	}
 
-	static float N(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+	internal static float N(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 	static Vector2 P(string x, string y) => new Vector2(N(x), N(y));
 
 	// Runs a frame, then one more after a scene load so that the new scene starts; key presses and

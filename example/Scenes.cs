@@ -2,7 +2,6 @@
 // files and their art are not in the repo). Each script's public fields are filled from the scene
 // object of the same name, as Unity's saved references do.
 using System;
-using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -237,14 +236,12 @@ public static class Scenes
 		foreach (var label in labels)
 		{
 			var w = label.Split(' ');
-			Vector3 At(int i) => new Vector3(F(w[i + 1]), F(w[i + 2]), F(w[i + 3]));
+			Vector3 At(int i) => new Vector3(Player.N(w[i + 1]), Player.N(w[i + 2]), Player.N(w[i + 3]));
 			var anchor = Node(w[0], group, At(0));
 			for (int i = 4; i < w.Length; i += 4)
 				Node(w[i], anchor, At(i) - At(0));
 		}
 	}
-
-	static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
 	// Fills each unset public field that holds an engine object from the scene object of that name,
 	// else from the given assets.

@@ -10,12 +10,7 @@ public class AtlasTests : Session
 	static string Text(string name) => Get<Text>(name).text;
 	static string[] Buttons => Enumerable.Range(0, Get<Transform>("UILabelsRoot").childCount).Select(i => Get<Transform>("UILabelsRoot").GetChild(i).name).ToArray();
 
-	void OpenAtlas(params string[] then)
-	{
-		Start();
-		Run("press Button_Start", "press Button_CloseHelp", "wait 1");
-		Run(then);
-	}
+	new void OpenAtlas(params string[] then) => base.OpenAtlas(then.Prepend("press Button_CloseHelp").ToArray());
 
 	[Fact]
 	public void BoneLabelsSitOverTheirBonesAndHideWhenCoveredSlicedOrOffScreen()

@@ -3,13 +3,6 @@ using Xunit;
 
 public class MenuTests : Session
 {
-	void OpenAtlas(params string[] then)
-	{
-		Start();
-		Run("press Button_Start", "wait 1"); // the start's zoom-out tween runs for 1 s
-		Run(then);
-	}
-
 	[Theory]
 	[InlineData("press Button_Home")]
 	[InlineData("press Button_LogoHome")]

@@ -12,6 +12,14 @@ public abstract class Session : IDisposable
 
 	protected void Start(int width = 1920, int height = 1080) => Player = new Player(width, height, Lines.Add);
 
+	// Opens the atlas and lets the start's 1 s zoom-out tween end.
+	protected void OpenAtlas(params string[] then)
+	{
+		Start();
+		Run("press Button_Start", "wait 1");
+		Run(then);
+	}
+
 	protected void Run(params string[] commands)
 	{
 		foreach (var command in commands) Player.Run(command);
