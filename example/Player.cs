@@ -50,6 +50,10 @@ public class Player
 					Vector2 centre = P(a[1], a[2]), from = new Vector2(N(a[3]) / 2, 0), to = new Vector2(N(a[4]) / 2, 0);
 					Gesture(new[] { centre - from, centre + from }, new[] { centre - to, centre + to });
 					break;
+				case "pan" when a.Length == 5:
+					Vector2 middle = P(a[1], a[2]), by = P(a[3], a[4]), half = new Vector2(50, 0);
+					Gesture(new[] { middle - half, middle + half }, new[] { middle - half + by, middle + half + by });
+					break;
 				case "key" when a.Length == 2 && a[1] == "Escape":
 					Input.keyDown = KeyCode.Escape;
 					Frame();
@@ -137,12 +141,22 @@ public class Player
 		Input.mouseUp = true;
 		Frame();
 		Input.Clear();
+		EventSystem.current.pointerOverUI = false;
 	}
 
 	static void Touches(Vector2[] now, Vector2[] before, TouchPhase phase)
 	{
 		Input.touches = now.Select((p, i) => new Touch { position = p, deltaPosition = p - before[i], phase = phase }).ToArray();
 		Input.mousePosition = now[0];
+		EventSystem.current.pointerOverUI = Engine.Objects.Any(o => o.activeInHierarchy && o.GetComponent<Image>() && Covers((RectTransform)o.transform, now[0]));
+	}
+
+	// As the engine's event system reports it: the point lies on the control's rect, centred on its
+	// position (every Image of these scenes is on the canvas).
+	static bool Covers(RectTransform t, Vector2 point)
+	{
+		Vector2 size = Vector2.Scale(t.sizeDelta, t.lossyScale);
+		return new Rect(t.position.x - size.x / 2, t.position.y - size.y / 2, size.x, size.y).Contains(point);
 	}
 
 	void Show(string name)

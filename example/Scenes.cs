@@ -94,57 +94,61 @@ public static class Scenes
 		var canvasSize = canvas.GetComponent<RectTransform>().sizeDelta;
 		UI("UILabelsRoot", canvas, -canvasSize.x / 2, -canvasSize.y / 2, canvasSize.x, canvasSize.y);
 		UI("Image_ActiveLabelMarker", canvas, 0, 0, 30, 30, typeof(Image));
-		UI("AimTarget", canvas, 0, 0, 60, 60, typeof(Image), typeof(Script_Autodeactivate));
+		// The aim marker is placed from the bottom-left corner, as the labels are.
+		UI("AimTarget", UI("AimTargetRoot", canvas, -canvasSize.x / 2, -canvasSize.y / 2, canvasSize.x, canvasSize.y), 0, 0, 60, 60, typeof(Image), typeof(Script_Autodeactivate));
 		AddText("SimpleDescriptionText", UI("SimpleDescriptionPanel", canvas, 0, -350, 1365, 60), "");
 		var full = UI("FullDescriptionPanel", canvas, 880, 0, 400, 768);
 		AddText("FullDescriptionTitle", full, "");
 		AddText("FullDescriptionText", full, "");
 		UI("FullDescriptionScrollbar", full, 190, 0, 20, 600, typeof(Scrollbar));
-		foreach (var toggle in new[] { "Toggle_DetailedView", "Toggle_HideObject", "Toggle_FadeObject", "Toggle_ShowAreas" })
-			AddToggle(toggle, full, false, null);
+		var fullToggles = new[] { "Toggle_DetailedView", "Toggle_HideObject", "Toggle_FadeObject", "Toggle_ShowAreas" };
+		for (int i = 0; i < fullToggles.Length; i++)
+			AddToggle(fullToggles[i], full, 0, -180 - 50 * i, false, null);
 		AddButton("Button_CloseFullDescription", full, 170, 360);
-		AddToggle("Toggle_ModesPanel", canvas, false, null);
-		AddToggle("Toggle_Labels", canvas, true, null);
-		AddToggle("Toggle_Colors", canvas, false, null);
+		AddToggle("Toggle_ModesPanel", canvas, 600, -60, false, null);
+		AddToggle("Toggle_Labels", canvas, 600, -120, true, null);
+		AddToggle("Toggle_Colors", canvas, 600, -180, false, null);
 		AddButton("Button_ResetView", canvas, 600, -300);
 		AddButton("Button_Aim", canvas, 600, -240);
 
 		var modes = UI("ModesPanel", canvas, -682, 0, 300, 768);
 		var modeGroup = modes.gameObject.AddComponent<ToggleGroup>();
 		var labelGroup = modes.gameObject.AddComponent<ToggleGroup>();
-		AddToggle("Toggle_GeneralModePanel", modes, true, modeGroup);
-		AddToggle("Toggle_SkullBaseModePanel", modes, false, modeGroup);
-		AddToggle("Toggle_CraniometricModePanel", modes, false, modeGroup);
+		AddToggle("Toggle_GeneralModePanel", modes, 0, 340, true, modeGroup);
+		AddToggle("Toggle_SkullBaseModePanel", modes, 0, 290, false, modeGroup);
+		AddToggle("Toggle_CraniometricModePanel", modes, 0, 240, false, modeGroup);
 		var general = ModePanel("GeneralModePanel", modes);
-		AddToggle("Toggle_BonesLabels", general, true, labelGroup);
-		foreach (var toggle in new[] { "Toggle_CraniometricLabels", "Toggle_GeneralLabels", "Toggle_SuturesLabels" })
-			AddToggle(toggle, general, false, labelGroup);
+		AddToggle("Toggle_BonesLabels", general, 0, 270, true, labelGroup);
+		var labelToggles = new[] { "Toggle_CraniometricLabels", "Toggle_GeneralLabels", "Toggle_SuturesLabels" };
+		for (int i = 0; i < labelToggles.Length; i++)
+			AddToggle(labelToggles[i], general, 0, 225 - 45 * i, false, labelGroup);
 		AddSlider("Slider_Slice", general, 5, 80);
 		AddText("Text_Explode", AddSlider("Slider_Explode", general, 0, 1), "EXPLODE BONES");
 		UI("BoneTogglesParent", general, 0, 0, 260, 0);
 		AddButton("Button_HideAllObjects", general, 0, -200);
 		AddButton("Button_ResetBones", general, 0, -260);
 		var skullBase = ModePanel("SkullBaseModePanel", modes);
-		foreach (var toggle in new[] { "AnteriorCranialFossa", "MiddleCranialFossa", "PosteriorCranialFossal", "AnteriorSkullBase", "MiddleSkullBase", "PosteriorSkullBase" })
-			AddToggle("Toggle_" + toggle, skullBase, false, labelGroup);
+		var fossae = new[] { "AnteriorCranialFossa", "MiddleCranialFossa", "PosteriorCranialFossal", "AnteriorSkullBase", "MiddleSkullBase", "PosteriorSkullBase" };
+		for (int i = 0; i < fossae.Length; i++)
+			AddToggle("Toggle_" + fossae[i], skullBase, 0, 270 - 45 * i, false, labelGroup);
 		var craniometric = ModePanel("CraniometricModePanel", modes);
 		var slideGroup = craniometric.gameObject.AddComponent<ToggleGroup>();
 		slideGroup.allowSwitchOff = true;
 		for (int i = 1; i <= 4; i++)
 		{
-			AddToggle("Toggle_CraniometricSlide0" + i, craniometric, false, slideGroup);
+			AddToggle("Toggle_CraniometricSlide0" + i, craniometric, 0, 315 - 45 * i, false, slideGroup);
 			UI("CraniometricSlide0" + i, canvas, 0, 0, 800, 500, typeof(Image));
 		}
 
 		var help = UI("HelpPanel", canvas, 0, 0, 1365, 768);
 		help.gameObject.SetActive(false);
 		SlideShow(help, canvasSize.x);
-		AddToggle("Toggle_NeverShow", help, false, null);
+		AddToggle("Toggle_NeverShow", help, 0, -300, false, null);
 		AddButton("Button_CloseHelp", help, 600, 340);
 		AddButton("Button_ShowHelp", canvas, -600, 340);
 		AddButton("Button_Home", canvas, -600, 280);
 		AddButton("Button_LogoHome", canvas, -600, 220);
-		AddToggle("Toggle_Quality", canvas, false, null);
+		AddToggle("Toggle_Quality", canvas, -600, 160, false, null);
 
 		var prefabs = Node("Prefabs", null, Vector3.zero);
 		prefabs.gameObject.SetActive(false);
@@ -196,9 +200,9 @@ public static class Scenes
 
 	static void AddText(string name, Transform parent, string text) => UI(name, parent, 0, 0, 300, 40, typeof(Text)).GetComponent<Text>().text = text;
 
-	static void AddToggle(string name, Transform parent, bool on, ToggleGroup group)
+	static void AddToggle(string name, Transform parent, float x, float y, bool on, ToggleGroup group)
 	{
-		var toggle = UI(name, parent, 0, 0, 160, 40, typeof(Image), typeof(Toggle)).GetComponent<Toggle>();
+		var toggle = UI(name, parent, x, y, 160, 40, typeof(Image), typeof(Toggle)).GetComponent<Toggle>();
 		toggle.isOn = on;
 		toggle.group = group;
 	}

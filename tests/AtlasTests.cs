@@ -246,6 +246,7 @@ public class AtlasTests : Session
 		Assert.True(Active("AimTarget"));
 		Run("wait 1.2");
 		Assert.Equal(-5f, Get<Transform>("CameraRotDummy").position.z, 3); // the front of the mandible
+		Assert.Equal(new Vector2(960, 540), (Vector2)Get<Transform>("AimTarget").position); // over the pivot
 		Assert.Equal("", Text("FullDescriptionTitle")); // aiming selects no bone
 		Run("wait 1");
 		Assert.False(Active("AimTarget"));

@@ -33,11 +33,15 @@ public class MenuTests : Session
 		Page(1); // slow, under half a slide
 		Run("drag 1500 500 700 500");
 		Page(2); // slow, past half a slide
+		Assert.Equal(new Vector3(0, 1, -60), Get<Transform>("OrbitCamera").position); // the help takes the touches
+		Run("tap 960 627", "wait 0.5");
+		Assert.Equal("", Get<UnityEngine.UI.Text>("FullDescriptionTitle").text);
 		Run("drag 1000 500 900 500", "drag 1000 500 900 500");
 		Page(3); // flicks, the second past the last slide
 
-		Run("press Button_CloseHelp");
+		Run("press Button_CloseHelp", "tap 960 627");
 		Assert.False(Active("HelpPanel"));
+		Assert.Equal("Frontal Bone", Get<UnityEngine.UI.Text>("FullDescriptionTitle").text);
 		Run("press Button_ShowHelp", "press Toggle_NeverShow");
 		Assert.True(Active("HelpPanel"));
 		Assert.Equal(1, PlayerPrefs.GetInt("NeverShow_3DSkullAtlas"));
@@ -102,17 +106,15 @@ public class MenuTests : Session
 	[Fact]
 	public void TwoFingersMovingTogetherPan()
 	{
-		OpenAtlas("press Button_CloseHelp");
+		OpenAtlas("press Button_CloseHelp", "pan 960 540 200 0");
 		var pan = Get<Transform>("CameraPanDummy");
-		// The player has no command for it: two fingers move up together, as the host reports them.
-		for (int i = 0; i < 10; i++)
-		{
-			Input.touches = new[] { new Touch { position = new Vector2(900, 500 + 20 * i), deltaPosition = new Vector2(0, 20), phase = TouchPhase.Moved },
-				new Touch { position = new Vector2(1000, 500 + 20 * i), deltaPosition = new Vector2(0, 20), phase = TouchPhase.Moved } };
-			Engine.Frame();
-		}
-		Assert.True(pan.localPosition.y < -1);
-		Assert.Equal(0f, pan.localPosition.x, 3);
+		float moved = pan.localPosition.x;
+		Assert.True(moved < -1);
+		Assert.Equal(0f, pan.localPosition.y, 3);
 		Assert.Equal(25f, Get<Camera>("OrbitCamera").fieldOfView);
+		Run("press Button_ResetView", "wait 1.5");
+		Assert.Equal(Vector3.zero, pan.localPosition);
+		Run("pinch 960 540 100 400", "pan 960 540 200 0");
+		Assert.InRange(pan.localPosition.x, moved + 0.5f, -0.5f); // zoomed in, it pans less
 	}
 }
