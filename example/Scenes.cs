@@ -33,16 +33,11 @@ public static class Scenes
 		AddText("Text_ConnError", right, "No connection: the page could not be loaded.");
 		var header = UI("Panel_Header", canvas, 0, 350, 1365, 68);
 		(header.anchorMin, header.anchorMax) = (new Vector2(0, 0), new Vector2(1, 1));
-		AddText("Text_Title", header, "3D SKULL ATLAS");
 		UI("Webview", canvas, 0, 60, 600, 440, typeof(UniWebView));
 		var slides = UI("SlidesPanel", canvas, 0, -150, 800, 200);
 		SlideShow(slides, 800);
 		foreach (var panel in new[] { "Bibliography", "Authors" })
-		{
-			var p = UI("Panel_" + panel, canvas, 0, 0, 900, 600);
-			AddText("Text_" + panel, p, panel.ToUpperInvariant());
-			AddButton("Button_Close" + panel, p, 400, 270);
-		}
+			AddButton("Button_Close" + panel, UI("Panel_" + panel, canvas, 0, 0, 900, 600), 400, 270);
 
 		Bind(canvas.gameObject.AddComponent<Script_Home>());
 		left.gameObject.AddComponent<Script_AddUIXtraSpace>();

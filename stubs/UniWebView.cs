@@ -3,25 +3,24 @@
 using System;
 using UnityEngine;
 
-public enum UniWebViewTransitionEdge { None, Top, Left, Bottom, Right }
+public enum UniWebViewTransitionEdge { None }
 
 public class UniWebView : MonoBehaviour
 {
-	public delegate void PageErrorReceivedDelegate(UniWebView webView, int errorCode, string errorMessage);
+	public delegate void PageErrorReceivedDelegate(UniWebView view, int error, string message);
 	public event PageErrorReceivedDelegate OnPageErrorReceived;
 	public bool Shown { get; private set; } = true;
 
-	public bool Show(bool fade, UniWebViewTransitionEdge edge, float duration, Action completionHandler) => Set(true, completionHandler);
+	public void Show(bool fade, UniWebViewTransitionEdge edge, float duration, Action completionHandler) => Set(true, completionHandler);
 
-	public bool Hide(bool fade, UniWebViewTransitionEdge edge, float duration, Action completionHandler) => Set(false, completionHandler);
+	public void Hide(bool fade, UniWebViewTransitionEdge edge, float duration, Action completionHandler) => Set(false, completionHandler);
 
-	bool Set(bool shown, Action completionHandler)
+	void Set(bool shown, Action completionHandler)
 	{
 		Shown = shown;
 		completionHandler?.Invoke();
-		return true;
 	}
 
 	// The host's report of a failed page load.
-	public void ReceivePageError(int errorCode, string errorMessage) => OnPageErrorReceived?.Invoke(this, errorCode, errorMessage);
+	public void ReceivePageError(int error, string message) => OnPageErrorReceived?.Invoke(this, error, message);
 }

@@ -41,7 +41,7 @@ namespace UnityEngine
 	{
 		internal readonly List<Component> components = new List<Component>();
 		public string tag = "Untagged";
-		public int layer;
+		internal int layer;
 		public bool activeSelf { get; private set; } = true;
 		public Transform transform { get; private set; }
 
@@ -74,7 +74,7 @@ namespace UnityEngine
 
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
-		public Component AddComponent(Type type)
+		internal Component AddComponent(Type type)
 		{
 			var c = (Component)Activator.CreateInstance(type);
 			Attach(c);
@@ -139,7 +139,7 @@ namespace UnityEngine
 	public class Behaviour : Component
 	{
 		public bool enabled = true;
-		public bool isActiveAndEnabled => enabled && gameObject.activeInHierarchy;
+		internal bool isActiveAndEnabled => enabled && gameObject.activeInHierarchy;
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -164,7 +164,7 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public enum Space { World, Self }
+	public enum Space { Self }
 
 	public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
 
@@ -216,7 +216,7 @@ namespace UnityEngine
 			p?.children.Add(this);
 		}
 
-		public void Translate(Vector3 translation, Space relativeTo) => position += relativeTo == Space.Self ? rotation * translation : translation;
+		public void Translate(Vector3 translation, Space relativeTo) => position += rotation * translation;
 
 		internal Vector3 TransformPoint(Vector3 v)
 		{

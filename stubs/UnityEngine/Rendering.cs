@@ -108,14 +108,14 @@ namespace UnityEngine
 		public Mesh sharedMesh;
 	}
 
-	public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
+	public enum QueryTriggerInteraction { Ignore }
 
 	public static class Physics
 	{
 		internal static Bounds WorldBox(Transform t, Mesh mesh)
 		{
 			if (mesh == null) return new Bounds(t.position, Vector3.zero);
-			Vector3 lo = mesh.bounds.min, hi = mesh.bounds.max, min = Vector3.one * float.MaxValue, max = -min;
+			Vector3 lo = mesh.bounds.min, hi = mesh.bounds.max, min = Vector3.one * float.MaxValue, max = Vector3.one * float.MinValue;
 			for (int i = 0; i < 8; i++)
 			{
 				var p = t.TransformPoint(new Vector3((i & 1) == 0 ? lo.x : hi.x, (i & 2) == 0 ? lo.y : hi.y, (i & 4) == 0 ? lo.z : hi.z));
@@ -178,10 +178,6 @@ namespace UnityEngine
 
 		public AnimationState this[string name] => states.TryGetValue(name, out var s) ? s : states[name] = new AnimationState();
 
-		public bool Play(string animation)
-		{
-			this[animation].time = 0;
-			return true;
-		}
+		public void Play(string animation) => this[animation].time = 0;
 	}
 }
