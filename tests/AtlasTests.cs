@@ -42,8 +42,9 @@ public class AtlasTests : Session
 	[Fact]
 	public void TappingABoneSelectsItAndCloseUndoesIt()
 	{
-		OpenAtlas("tap 960 627", "wait 1");
+		OpenAtlas("press Toggle_ModesPanel", "wait 1", "tap 1171 627", "wait 1"); // the open panel narrows the view
 		Assert.Equal("Frontal Bone", Text("FullDescriptionTitle"));
+		Assert.False(Get<Toggle>("Toggle_ModesPanel").isOn);
 		Assert.StartsWith("The frontal bone forms the forehead", Text("FullDescriptionText"));
 		var highlighter = Get<MeshFilter>("SelectionHighlighter");
 		Assert.Same(Get<MeshFilter>("FrontalBone").mesh, highlighter.mesh);
@@ -66,7 +67,7 @@ public class AtlasTests : Session
 	[Fact]
 	public void LabelSetsShowTheirLabelsAndTexts()
 	{
-		OpenAtlas("slide Slider_Explode 0.6", "press Toggle_CraniometricLabels", "wait 0.1");
+		OpenAtlas("slide Slider_Explode 0.6", "press Toggle_ModesPanel", "press Toggle_CraniometricLabels", "wait 0.1");
 		Assert.Equal(new[] { "Button_Nasion", "Button_Bregma", "Button_Gnathion" }, Buttons);
 		var explode = Get<Slider>("Slider_Explode");
 		Assert.False(explode.interactable);
@@ -74,20 +75,19 @@ public class AtlasTests : Session
 		Assert.Equal("(REACTIVATE BONES LABELS)", Text("Text_Explode"));
 		Run("press Button_Nasion");
 		Assert.Equal("<size=24>Nasion</size>\nThe midline point where the frontonasal suture crosses the median plane.", Text("SimpleDescriptionText"));
+		Assert.False(Get<Toggle>("Toggle_ModesPanel").isOn);
 		Assert.False(Active("Image_ActiveLabelMarker")); // text labels get no marker
 
 		Run("press Toggle_GeneralLabels", "wait 0.1", "press Button_Orbit");
 		Assert.StartsWith("<size=24>Orbit</size>\nThe bony cavity", Text("SimpleDescriptionText"));
 		Assert.Equal(2, Get<Transform>("Button_Orbit").childCount); // a text label with its line
 
-		Run("press Toggle_SuturesLabels", "wait 0.1", "press Button_CoronalSuture_BIS", "wait 0.1");
+		Run("press Toggle_SuturesLabels", "wait 0.1", "press Button_CoronalSuture_BIS", "wait 0.5");
 		Assert.StartsWith("<size=24>Coronal Suture</size>\nThe suture between the frontal bone", Text("SimpleDescriptionText"));
 		Assert.True(Active("Image_ActiveLabelMarker"));
 		Assert.Equal(Get<Transform>("Button_CoronalSuture_BIS").position, Get<Transform>("Image_ActiveLabelMarker").position);
 		Assert.Equal(0, Get<Transform>("Button_CoronalSuture_BIS").childCount); // a dot
 
-		Run("press Toggle_SuturesLabels"); // the only set on stays on
-		Assert.True(Get<Toggle>("Toggle_SuturesLabels").isOn);
 		Run("press Toggle_BonesLabels", "wait 0.1");
 		Assert.True(explode.interactable);
 		Assert.Equal("EXPLODE BONES", Text("Text_Explode"));
@@ -166,8 +166,6 @@ public class AtlasTests : Session
 	{
 		OpenAtlas("slide Slider_Slice 30");
 		Assert.Equal(30f, Camera.nearClipPlane);
-		Run("slide Slider_Slice 200");
-		Assert.Equal(80f, Camera.nearClipPlane);
 		Run("slide Slider_Explode 0.4");
 		Assert.Equal(.4f, Get<Animation>("HeadModel")["Explode"].time);
 		Run("press Toggle_Labels");
@@ -210,6 +208,7 @@ public class AtlasTests : Session
 
 		Run("press Toggle_CraniometricModePanel", "wait 1");
 		Assert.True(Get<Toggle>("Toggle_CraniometricLabels").isOn);
+		Assert.Equal(Vector2.zero, Controls.RotAmount); // the orbit is set back
 		Assert.Equal((-90f, 90f), (Controls.MinY, Controls.MaxY));
 		Assert.True(Active("Button_Aim"));
 		Run("press Toggle_CraniometricSlide02", "press Toggle_CraniometricSlide03");

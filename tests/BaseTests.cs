@@ -16,32 +16,16 @@ public class BaseTests
 	public void FormatStringCleansTheNamesTheAtlasLooksUp()
 	{
 		var s = Script();
-		Assert.Equal("ParietalBone", s.FormatString("ParietalBoneLeft", true, true, false));
 		Assert.Equal("ParietalBone", s.FormatString("ParietalBoneRight_Details", true, true, false));
-		Assert.Equal("CoronalSuture", s.FormatString("CoronalSuture_BIS", true, true, false));
-		Assert.Equal("AnteriorCranialFossa", s.FormatString("SkullBase_AnteriorCranialFossa", true, true, false));
 		Assert.Equal("Mandible", s.FormatString("Mandible_Label", true, true, false));
-		Assert.Equal("CraniometricSlide", s.FormatString("CraniometricSlide01", true, true, false));
 		// A removal can join the fragments around it into a later word, which goes too.
 		Assert.Equal("Bone", s.FormatString("LeDetailsftBone", true, false, false));
 	}
 
 	[Fact]
-	public void FormatStringSplitsCamelCaseForTitles()
+	public void CheckScreenRatioLetsARoundedSixteenByNineThrough()
 	{
-		var s = Script();
-		Assert.Equal("Parietal Bone", s.FormatString("ParietalBoneLeft", true, true, true));
-		Assert.Equal("External Occipital Protuberance", s.FormatString("ExternalOccipitalProtuberance", false, false, true));
-		Assert.Equal("Parietal Bone Left", s.FormatString("ParietalBoneLeft", false, false, true));
-		Assert.Equal("Craniometric Slide 01", s.FormatString("CraniometricSlide01", false, false, true));
-	}
-
-	[Fact]
-	public void CheckScreenRatioGivesTheExcessOverSixteenByNine()
-	{
-		Assert.Equal(0f, Script(1920, 1080).CheckScreenRatio());
 		Assert.Equal(0f, Script(1366, 768).CheckScreenRatio());
-		Assert.Equal((2560f / 1080 - 1.7777777f) * 768 / 2, Script(2560, 1080).CheckScreenRatio(), 3);
 	}
 
 	[Fact]

@@ -57,7 +57,7 @@ public class HomeTests : Session
 	{
 		Start();
 		Run("pageerror", "press Button_WebViewHome");
-		Assert.Equal("scene loaded: Home", Lines[^1]);
+		Assert.Equal(new[] { "scene loaded: Home", "scene loaded: Home" }, Lines);
 		Assert.False(Active("Text_ConnError"));
 		Assert.True(Web.Shown);
 	}
@@ -89,8 +89,10 @@ public class HomeTests : Session
 		Page(1); // slow and under half a slide
 		Run("drag 1000 300 500 300");
 		Page(2); // slow and past half a slide
-		Run("drag 1000 300 900 300", "drag 1000 300 900 300");
-		Page(3); // two flicks, the second past the last slide
+		Run("drag 1000 300 1100 300");
+		Page(1); // a flick back
+		Run("drag 1000 300 900 300", "drag 1000 300 900 300", "drag 1000 300 900 300");
+		Page(3); // flicks, the last past the last slide
 	}
 
 	[Theory]

@@ -36,8 +36,10 @@ public class MenuTests : Session
 		Assert.Equal(new Vector3(0, 1, -60), Get<Transform>("OrbitCamera").position); // the help takes the touches
 		Run("tap 960 627", "wait 0.5");
 		Assert.Equal("", Get<UnityEngine.UI.Text>("FullDescriptionTitle").text);
-		Run("drag 1000 500 900 500", "drag 1000 500 900 500");
-		Page(3); // flicks, the second past the last slide
+		Run("drag 900 500 1000 500");
+		Page(1); // a flick back
+		Run("drag 1000 500 900 500", "drag 1000 500 900 500", "drag 1000 500 900 500");
+		Page(3); // flicks, the last past the last slide
 
 		Run("press Button_CloseHelp", "tap 960 627");
 		Assert.False(Active("HelpPanel"));
