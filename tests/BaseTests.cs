@@ -1,15 +1,15 @@
-using UnityEngine;
 using Xunit;
 
 // The engine stand-in is one process-wide state, so tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class BaseTests
+public class BaseTests : Session
 {
-	static Script_Base Script(int width = 1920, int height = 1080)
+	// The Home scene's script, as the player builds it.
+	Script_Base Script(int width = 1920, int height = 1080)
 	{
-		Engine.Reset(width, height);
-		return new GameObject("Script").AddComponent<Script_AddUIXtraSpace>();
+		Start(width, height);
+		return Get<Script_Home>("UI_Canvas");
 	}
 
 	[Fact]
