@@ -87,18 +87,17 @@ public static class Scenes
 
 		var canvas = Canvas();
 		var canvasSize = canvas.GetComponent<RectTransform>().sizeDelta;
-		UI("UILabelsRoot", canvas, -canvasSize.x / 2, -canvasSize.y / 2, canvasSize.x, canvasSize.y);
+		// Labels and the aim marker are placed from the bottom-left corner.
+		RectTransform FromBottomLeft(string name) => UI(name, canvas, -canvasSize.x / 2, -canvasSize.y / 2, canvasSize.x, canvasSize.y);
+		FromBottomLeft("UILabelsRoot");
 		UI("Image_ActiveLabelMarker", canvas, 0, 0, 30, 30, typeof(Image));
-		// The aim marker is placed from the bottom-left corner, as the labels are.
-		UI("AimTarget", UI("AimTargetRoot", canvas, -canvasSize.x / 2, -canvasSize.y / 2, canvasSize.x, canvasSize.y), 0, 0, 60, 60, typeof(Image), typeof(Script_Autodeactivate));
+		UI("AimTarget", FromBottomLeft("AimTargetRoot"), 0, 0, 60, 60, typeof(Image), typeof(Script_Autodeactivate));
 		AddText("SimpleDescriptionText", UI("SimpleDescriptionPanel", canvas, 0, -350, 1365, 60), "");
 		var full = UI("FullDescriptionPanel", canvas, 880, 0, 400, 768);
 		AddText("FullDescriptionTitle", full, "");
 		AddText("FullDescriptionText", full, "");
 		UI("FullDescriptionScrollbar", full, 190, 0, 20, 600, typeof(Scrollbar));
-		var fullToggles = new[] { "Toggle_DetailedView", "Toggle_HideObject", "Toggle_FadeObject", "Toggle_ShowAreas" };
-		for (int i = 0; i < fullToggles.Length; i++)
-			AddToggle(fullToggles[i], full, 0, -180 - 50 * i, false, null);
+		AddToggles(full, -180, null, "Toggle_DetailedView", "Toggle_HideObject", "Toggle_FadeObject", "Toggle_ShowAreas");
 		AddButton("Button_CloseFullDescription", full, 170, 360);
 		AddToggle("Toggle_ModesPanel", canvas, 600, -60, false, null);
 		AddToggle("Toggle_Labels", canvas, 600, -120, true, null);
@@ -114,18 +113,15 @@ public static class Scenes
 		AddToggle("Toggle_CraniometricModePanel", modes, 0, 240, false, modeGroup);
 		var general = ModePanel("GeneralModePanel", modes);
 		AddToggle("Toggle_BonesLabels", general, 0, 270, true, labelGroup);
-		var labelToggles = new[] { "Toggle_CraniometricLabels", "Toggle_GeneralLabels", "Toggle_SuturesLabels" };
-		for (int i = 0; i < labelToggles.Length; i++)
-			AddToggle(labelToggles[i], general, 0, 225 - 45 * i, false, labelGroup);
+		AddToggles(general, 225, labelGroup, "Toggle_CraniometricLabels", "Toggle_GeneralLabels", "Toggle_SuturesLabels");
 		AddSlider("Slider_Slice", general, 5, 80);
 		AddText("Text_Explode", AddSlider("Slider_Explode", general, 0, 1), "EXPLODE BONES");
 		UI("BoneTogglesParent", general, 0, 0, 260, 0);
 		AddButton("Button_HideAllObjects", general, 0, -200);
 		AddButton("Button_ResetBones", general, 0, -260);
 		var skullBase = ModePanel("SkullBaseModePanel", modes);
-		var fossae = new[] { "AnteriorCranialFossa", "MiddleCranialFossa", "PosteriorCranialFossal", "AnteriorSkullBase", "MiddleSkullBase", "PosteriorSkullBase" };
-		for (int i = 0; i < fossae.Length; i++)
-			AddToggle("Toggle_" + fossae[i], skullBase, 0, 270 - 45 * i, false, labelGroup);
+		AddToggles(skullBase, 270, labelGroup, new[] { "AnteriorCranialFossa", "MiddleCranialFossa", "PosteriorCranialFossal", "AnteriorSkullBase", "MiddleSkullBase", "PosteriorSkullBase" }
+			.Select(fossa => "Toggle_" + fossa).ToArray());
 		var craniometric = ModePanel("CraniometricModePanel", modes);
 		var slideGroup = craniometric.gameObject.AddComponent<ToggleGroup>();
 		slideGroup.allowSwitchOff = true;
@@ -200,6 +196,13 @@ public static class Scenes
 		var toggle = UI(name, parent, x, y, 160, 40, typeof(Image), typeof(Toggle)).GetComponent<Toggle>();
 		toggle.isOn = on;
 		toggle.group = group;
+	}
+
+	// A column of toggles, all off, 45 units apart from the top one down.
+	static void AddToggles(Transform parent, float top, ToggleGroup group, params string[] names)
+	{
+		for (int i = 0; i < names.Length; i++)
+			AddToggle(names[i], parent, 0, top - 45 * i, false, group);
 	}
 
 	static Transform AddSlider(string name, Transform parent, float min, float max)
