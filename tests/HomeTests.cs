@@ -75,24 +75,16 @@ public class HomeTests : Session
 	public void SwipesTurnTheSlidesAndMoveTheDot()
 	{
 		Start();
-		var slides = Get<RectTransform>("Slides");
-		var marker = Get<Transform>("Dot_Marker");
-		void Page(int n)
-		{
-			Run("wait 0.6");
-			Assert.Equal(-800f * (n - 1), slides.anchoredPosition.x, 2);
-			Assert.Equal(Get<Transform>("Dot_" + n).position, marker.position);
-		}
 		Run("drag 1000 300 1100 300");
-		Page(1); // before the first slide: back
+		Page(1, 800); // before the first slide: back
 		Run("drag 1000 300 650 300");
-		Page(1); // slow and under half a slide
+		Page(1, 800); // slow and under half a slide
 		Run("drag 1000 300 500 300");
-		Page(2); // slow and past half a slide
+		Page(2, 800); // slow and past half a slide
 		Run("drag 1000 300 1100 300");
-		Page(1); // a flick back
+		Page(1, 800); // a flick back
 		Run("drag 1000 300 900 300", "drag 1000 300 900 300", "drag 1000 300 900 300");
-		Page(3); // flicks, the last past the last slide
+		Page(3, 800); // flicks, the last past the last slide
 	}
 
 	[Theory]

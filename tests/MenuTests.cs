@@ -19,27 +19,20 @@ public class MenuTests : Session
 	{
 		OpenAtlas();
 		Assert.True(Active("HelpPanel"));
-		var slides = Get<RectTransform>("Slides");
 		var width = Get<RectTransform>("UI_Canvas").sizeDelta.x;
-		void Page(int n)
-		{
-			Run("wait 0.6");
-			Assert.Equal(-width * (n - 1), slides.anchoredPosition.x, 2);
-			Assert.Equal(Get<Transform>("Dot_" + n).position, Get<Transform>("Dot_Marker").position);
-		}
 		Run("drag 900 500 1100 500");
-		Page(1); // a flick before the first slide
+		Page(1, width); // a flick before the first slide
 		Run("drag 1500 500 900 500");
-		Page(1); // slow, under half a slide
+		Page(1, width); // slow, under half a slide
 		Run("drag 1500 500 700 500");
-		Page(2); // slow, past half a slide
+		Page(2, width); // slow, past half a slide
 		Assert.Equal(new Vector3(0, 1, -60), Get<Transform>("OrbitCamera").position); // the help takes the touches
 		Run("tap 960 627", "wait 0.5");
 		Assert.Equal("", Get<UnityEngine.UI.Text>("FullDescriptionTitle").text);
 		Run("drag 900 500 1000 500");
-		Page(1); // a flick back
+		Page(1, width); // a flick back
 		Run("drag 1000 500 900 500", "drag 1000 500 900 500", "drag 1000 500 900 500");
-		Page(3); // flicks, the last past the last slide
+		Page(3, width); // flicks, the last past the last slide
 
 		Run("press Button_CloseHelp", "tap 960 627");
 		Assert.False(Active("HelpPanel"));

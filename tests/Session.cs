@@ -25,6 +25,14 @@ public abstract class Session : IDisposable
 		foreach (var command in commands) Player.Run(command);
 	}
 
+	// Lets the page tween end; the slides show page n and the dot marker sits on its dot.
+	protected void Page(int n, float slideWidth)
+	{
+		Run("wait 0.6");
+		Assert.Equal(-slideWidth * (n - 1), Get<RectTransform>("Slides").anchoredPosition.x, 2);
+		Assert.Equal(Get<Transform>("Dot_" + n).position, Get<Transform>("Dot_Marker").position);
+	}
+
 	protected static T Get<T>(string name) => Engine.Objects.First(o => o.name == name).GetComponent<T>();
 
 	protected static bool Active(string name) => Engine.Objects.Any(o => o.name == name && o.activeInHierarchy);
