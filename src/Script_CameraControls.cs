@@ -58,9 +58,7 @@ public class Script_CameraControls : MonoBehaviour
 			if (EventSystem.current.IsPointerOverGameObject(0))
 				isOverUI = true;
 
-			// touchZero still holds the touch from the previous frame here, because it is
-			// refreshed only further below.
-			if (!OrbitCamera.pixelRect.Contains(touchZero.position))
+			if (!OrbitCamera.pixelRect.Contains(Input.GetTouch(0).position))
 				isOverUI = true;
 
 			// Label objects count as part of the scene, so a touch on a selected label still

@@ -84,6 +84,11 @@ public class MenuTests : Session
 		Run("drag 900 100 900 1000", "drag 900 100 900 1000", "wait 1");
 		Assert.Equal(90f, controls.RotAmount.y);
 		Assert.Equal(-59f, camera.position.y, 3); // right below the head
+
+		Run("press Toggle_ModesPanel", "wait 1", "drag 600 100 400 100", "tap 960 100"); // the view starts at 422 px
+		var caught = controls.RotAmount;
+		Run("wait 1");
+		Assert.Equal(caught, controls.RotAmount); // a touch on the view stops the coast, though the last one lifted off it
 	}
 
 	[Fact]
