@@ -980,8 +980,10 @@ public class Script_3DSkullAtlas : Script_Base {
             Toggle_HideObject.isOn = true;
             Toggle_HideObject.isOn = false;
 
-            // The toggles are synced to the selected bone's current material state. Turning them
-            // on reapplies the same state through their listeners.
+            // The toggles are synced to the selected bone's current material state: both go off
+            // without their listeners, and turning one on reapplies the same state through them.
+            Toggle_FadeObject.SetIsOnWithoutNotify(false);
+            Toggle_ShowAreas.SetIsOnWithoutNotify(false);
             if (isFading) {
                 Toggle_FadeObject.isOn = true;
             }

@@ -140,6 +140,13 @@ public class AtlasTests : Session
 		Assert.False(Get<Toggle>("Toggle_FrontalBone").isOn);
 		Run("press Toggle_HideObject");
 		Assert.True(Active("FrontalBone"));
+
+		Run("press Toggle_FadeObject", "wait 1", "press Button_CloseFullDescription", "wait 1", "tap 1145 627");
+		Assert.Equal("Parietal Bone", Text("FullDescriptionTitle"));
+		Assert.False(Get<Toggle>("Toggle_FadeObject").isOn); // the new bone is neither faded
+		Assert.False(Get<Toggle>("Toggle_ShowAreas").isOn); // nor highlighted
+		Run("press Toggle_FadeObject");
+		Assert.Equal("FadeMaterial", Get<MeshRenderer>("ParietalBoneLeft").sharedMaterial.name); // so one press fades it
 	}
 
 	[Fact]

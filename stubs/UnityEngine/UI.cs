@@ -74,6 +74,8 @@ namespace UnityEngine.UI
 				onValueChanged.Invoke(on);
 			}
 		}
+
+		public void SetIsOnWithoutNotify(bool value) => on = value;
 	}
 
 	public class Slider : Selectable
