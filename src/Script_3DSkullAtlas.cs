@@ -765,7 +765,7 @@ public class Script_3DSkullAtlas : Script_Base {
             }
 
             // ...OTHERWISE CONTROL ANCHORED POSITION
-            ScaledScreenPos = Vector3.Scale(ScaledScreenPos, ScreenScale); ;
+            ScaledScreenPos = Vector3.Scale(ScaledScreenPos, ScreenScale);
             ActiveLabel.GetComponent<RectTransform>().anchoredPosition = ScaledScreenPos;
 
             if (ActiveLabel.gameObject.activeSelf) {

@@ -13,7 +13,7 @@ public abstract class Script_Base : MonoBehaviour
 	/// </summary>
 	public float CheckScreenRatio()
 	{
-		float CurrentScreenRatio = (float)(Screen.width * 1f) / (float)(Screen.height);
+		float CurrentScreenRatio = (float)Screen.width / Screen.height;
 
 		float DeltaX = 0f;
 

@@ -160,7 +160,7 @@ public class Script_CameraControls : MonoBehaviour
 
 			// The ratio of the current distance to the starting distance; it stays at 4 unless the
 			// camera's local z changes.
-			float PanDelta = 4f * (OrbitCamera.transform.transform.localPosition.z / OriginalCameraDistance);
+			float PanDelta = 4f * (OrbitCamera.transform.localPosition.z / OriginalCameraDistance);
 
 			DeltaPos += DeltaPos * PanDelta * ActualZoomLevel * ScreenScale.x;
 			DeltaPos *= .2f;

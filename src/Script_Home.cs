@@ -84,7 +84,7 @@ public class Script_Home : Script_Base
 		GameObject LoaderPrefab = Resources.Load("LoaderCanvas") as GameObject;
 		// The loader is kept only as an overlay during the synchronous scene load; nothing else
 		// refers to it.
-		GameObject Loader = Instantiate(LoaderPrefab, Vector3.zero, Quaternion.identity);
+		Instantiate(LoaderPrefab, Vector3.zero, Quaternion.identity);
 
 		SceneManager.LoadScene("3DSkullAtlas");
 	}

@@ -32,7 +32,7 @@ public class Script_MainMenu : Script_Base
 		QualitySettings.SetQualityLevel(PlayerPrefs.GetInt("GraphicQuality"), true);
 		// Setting isOn here raises onValueChanged, which runs SetQuality once with the saved
 		// value.
-		Toggle_Quality.isOn = (PlayerPrefs.GetInt("GraphicQuality") == 0) ? false : true;
+		Toggle_Quality.isOn = PlayerPrefs.GetInt("GraphicQuality") != 0;
 
 		HelpPanel.SetActive(true);
 	}

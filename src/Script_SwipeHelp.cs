@@ -30,7 +30,7 @@ public class Script_SwipeHelp : MonoBehaviour
 		if (!PlayerPrefs.HasKey("NeverShow_" + CurrentSceneName))
 			PlayerPrefs.SetInt("NeverShow_" + CurrentSceneName, 0);
 
-		Toggle_NeverShow.isOn = (PlayerPrefs.GetInt("NeverShow_" + CurrentSceneName) == 1) ? true : false;
+		Toggle_NeverShow.isOn = PlayerPrefs.GetInt("NeverShow_" + CurrentSceneName) == 1;
 		// Start still continues after the deactivation, so the slides are set up for a later
 		// reopening from the menu.
 		if (Toggle_NeverShow.isOn)
