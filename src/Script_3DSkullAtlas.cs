@@ -875,7 +875,7 @@ public class Script_3DSkullAtlas : Script_Base {
             GetComponent<Script_CameraControls>().ZoomOut();
 
             // RESET FULL VIEW IN SKULLBASE MODE TO EXIT
-            GetComponent<Script_CameraControls>().RotAmount = new Vector2(0, 0);
+            GetComponent<Script_CameraControls>().RotAmount = Vector2.zero;
 
             // SET RESET TEXT ON SIMPLE DESCRIPTION PANEL
             ToggleSimpleDescription(false, "", "RESET", null);

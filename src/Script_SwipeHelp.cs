@@ -70,8 +70,8 @@ public class Script_SwipeHelp : MonoBehaviour
 
 			isSwipeInit = false;
 
-			SlidesParent.position = new Vector3(0f, 0f, 0f);
-			SlidesParent.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, 0f);
+			SlidesParent.position = Vector3.zero;
+			SlidesParent.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
 
 			CurrentSlide = 1f;
 			// The width comes from the grandparent's sizeDelta, so it is correct only when that
@@ -92,8 +92,8 @@ public class Script_SwipeHelp : MonoBehaviour
 			DotMarker.position = DotMarker.transform.parent.Find("Dot_" + CurrentSlide).position;
 
 
-			SlidesParent.position = new Vector3(0f, 0f, 0f);
-			SlidesParent.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, 0f);
+			SlidesParent.position = Vector3.zero;
+			SlidesParent.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
 
 			isInitialized = true;
 		}

@@ -25,8 +25,8 @@ public class Script_SwipeSlides : MonoBehaviour
 
 		isSwipeInit = false;
 
-		SlidesParent.position = new Vector3(0f, 0f, 0f);
-		SlidesParent.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, 0f);
+		SlidesParent.position = Vector3.zero;
+		SlidesParent.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
 
 		CurrentSlide = 1f;
 		// The width is read from the Slides rect itself, so the slides must be exactly as wide as
@@ -45,8 +45,8 @@ public class Script_SwipeSlides : MonoBehaviour
 		DotMarker.position = DotMarker.transform.parent.Find("Dot_" + CurrentSlide).position;
 
 
-		SlidesParent.position = new Vector3(0f, 0f, 0f);
-		SlidesParent.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, 0f);
+		SlidesParent.position = Vector3.zero;
+		SlidesParent.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
 	}
 
 	void Update()
