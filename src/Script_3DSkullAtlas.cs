@@ -640,9 +640,8 @@ public class Script_3DSkullAtlas : Script_Base {
     {
         // With an isolated bone the view recentres on that bone's bounds. Otherwise it returns to
         // the default pivot.
-        if (!(CurrentObject == null) && isIsolated) {
-            Vector3 NewDummyPos = CurrentObject.GetComponent<MeshRenderer>().bounds.center;
-            GetComponent<Script_CameraControls>().NewDummyPos = NewDummyPos;
+        if (CurrentObject != null && isIsolated) {
+            GetComponent<Script_CameraControls>().NewDummyPos = CurrentObject.GetComponent<MeshRenderer>().bounds.center;
         } else {
             GetComponent<Script_CameraControls>().NewDummyPos = GetComponent<Script_CameraControls>().DefaultDummyPos;
         }
@@ -822,7 +821,7 @@ public class Script_3DSkullAtlas : Script_Base {
             // Example: a 480 px panel on a 1920 px screen gives a width of 0.75.
             float CalculatedCamRectWidth = 1 - ModesPanelSliderWidth/Screen.width;
 
-            if (!(CurrentObject == null)) {
+            if (CurrentObject != null) {
                 // When a bone is selected, both edges of the camera rect animate, because the
                 // description panel is pushed off to the right at the same time.
                 // UpdateCameraXCorner must run before UpdateCameraRectBoth reads CameraXCorner.
@@ -836,7 +835,7 @@ public class Script_3DSkullAtlas : Script_Base {
         }
         
         if (!Value) {
-            if (!(CurrentObject == null)) {
+            if (CurrentObject != null) {
                 // The 0.2 s delay lets the modes panel begin leaving before the description panel
                 // and camera rect return.
                 iTween.MoveTo(ModesPanel, iTween.Hash("x", (CheckScreenRatio() / 2) * UICanvasScale.x, "time", 0.50f, "delay", 0.2f));
@@ -1149,8 +1148,7 @@ public class Script_3DSkullAtlas : Script_Base {
             float z = Mathf.Max(NewCameraPos.x, NewCameraPos.y, NewCameraPos.z) * 2.8f;
             iTween.MoveTo(OrbitCamera.gameObject, iTween.Hash("z", -z, "isLocal", true, "time", 0.5f));
 
-            Vector3 NewDummyPos = CurrentObject.GetComponent<MeshRenderer>().bounds.center;
-            GetComponent<Script_CameraControls>().NewDummyPos = NewDummyPos;
+            GetComponent<Script_CameraControls>().NewDummyPos = CurrentObject.GetComponent<MeshRenderer>().bounds.center;
 
             // SET EXTENDED XML TO CUSTOM LABELS
             XMLPath = "XML_Files/ExtendedBone_Labels";
