@@ -109,13 +109,13 @@ public class Script_3DSkullAtlas : Script_Base {
         // GET THE UI'S CANVAS SCALE
         UICanvasScale = GameObject.Find("UI_Canvas").GetComponent<RectTransform>().lossyScale;
         UICanvasSize = GameObject.Find("UI_Canvas").GetComponent<RectTransform>().sizeDelta;
-        Vector2 d_Res = GameObject.Find("UI_Canvas").GetComponent<CanvasScaler>().referenceResolution;
+        Vector2 ReferenceResolution = GameObject.Find("UI_Canvas").GetComponent<CanvasScaler>().referenceResolution;
         Vector2 ActualRes = new Vector2(Screen.width, Screen.height);
-        float CanvasScalerRatio = UICanvasSize.x / d_Res.x;
+        float CanvasScalerRatio = UICanvasSize.x / ReferenceResolution.x;
         // ScreenScale converts screen pixels into canvas units so world-to-screen points can be
         // used as anchoredPosition. X also carries the canvas-to-reference width ratio. Example:
         // reference 1920x1080, screen 960x540 and canvas width equal to reference gives (2, 2).
-        ScreenScale = new Vector2((d_Res.x / ActualRes.x) * CanvasScalerRatio, (d_Res.y / ActualRes.y));
+        ScreenScale = new Vector2((ReferenceResolution.x / ActualRes.x) * CanvasScalerRatio, (ReferenceResolution.y / ActualRes.y));
 
         // GET THE SIZE OF THE FULL DESCRIPTION PANEL
         FullDescriptionPanelWidth = FullDescriptionPanel.GetComponent<RectTransform>().sizeDelta.x;
@@ -413,9 +413,9 @@ public class Script_3DSkullAtlas : Script_Base {
 
                         // Only active bones get labels, so bones hidden with their toggle are
                         // skipped.
-                        foreach (Transform Label in HeadModel.transform) {
-                            if (Label.gameObject.activeSelf) {
-                                AllTheLabels.Add(Label.Find(Label.name + "_Label"));
+                        foreach (Transform Bone in HeadModel.transform) {
+                            if (Bone.gameObject.activeSelf) {
+                                AllTheLabels.Add(Bone.Find(Bone.name + "_Label"));
                             }
                         }
 
@@ -774,9 +774,9 @@ public class Script_3DSkullAtlas : Script_Base {
 
                     // The label text is pushed 70 canvas units outward from the line origin. A
                     // line then connects the text back to the anchor point.
-                    Vector3 ANewAnchredPos = ScaledScreenPos - LineOriginPosition;
+                    Vector3 OffsetFromLineOrigin = ScaledScreenPos - LineOriginPosition;
 
-                    Vector3 NewAnchoredPos = ScaledScreenPos + ANewAnchredPos.normalized * 70;
+                    Vector3 NewAnchoredPos = ScaledScreenPos + OffsetFromLineOrigin.normalized * 70;
                     ActiveLabel.GetComponent<RectTransform>().anchoredPosition = NewAnchoredPos;
 
                     // SET LENGTH AND ROTATION BETWEEN ANCHOR AND TEXT -> TARGETING CHILD
@@ -960,7 +960,7 @@ public class Script_3DSkullAtlas : Script_Base {
             FullDescriptionScrollbar.value = 1;
 
             bool isFading = false;
-            bool AreaAmount = false;
+            bool isShowingAreas = false;
 
             // A bone whose shader matches the fade material is treated as faded. Area highlighting
             // is checked only on non-faded materials, which carry _AreaAmount.
@@ -970,7 +970,7 @@ public class Script_3DSkullAtlas : Script_Base {
 
             if (!isFading) {
                if (CurrentObject.GetComponent<MeshRenderer>().material.GetFloat("_AreaAmount") != 0) {
-                 AreaAmount = true;
+                 isShowingAreas = true;
                }
             }
 
@@ -987,7 +987,7 @@ public class Script_3DSkullAtlas : Script_Base {
                 Toggle_FadeObject.isOn = true;
             }
 
-            if (AreaAmount) {
+            if (isShowingAreas) {
                 Toggle_ShowAreas.isOn = true;
             }
 
@@ -1142,10 +1142,10 @@ public class Script_3DSkullAtlas : Script_Base {
             Toggle_HideObject.isOn = false;
 
             // SET CAMERA DISTANCE AND CAMERA PIVOT
-            Vector3 NewCameraPos = CurrentObject.GetComponent<Renderer>().bounds.size;
+            Vector3 BoneSize = CurrentObject.GetComponent<Renderer>().bounds.size;
             // The camera is placed at 2.8 times the bone's largest bounds dimension. A bone 4
             // units across puts the camera at local z = -11.2.
-            float z = Mathf.Max(NewCameraPos.x, NewCameraPos.y, NewCameraPos.z) * 2.8f;
+            float z = Mathf.Max(BoneSize.x, BoneSize.y, BoneSize.z) * 2.8f;
             iTween.MoveTo(OrbitCamera.gameObject, iTween.Hash("z", -z, "isLocal", true, "time", 0.5f));
 
             GetComponent<Script_CameraControls>().NewDummyPos = CurrentObject.GetComponent<MeshRenderer>().bounds.center;
