@@ -1004,7 +1004,7 @@ public class Script_3DSkullAtlas : Script_Base {
             iTween.MoveTo(FullDescriptionPanel, iTween.Hash("x", Screen.width - (FullDescriptionPanelWidth + (CheckScreenRatio() / 2)) * UICanvasScale.x, "time", 0.50f,"delay",0.2f));
 
             // The camera rect is shrunk only when it is full width. If the modes panel already
-            // narrowed it, line 936 closes that panel and handles the rect there.
+            // narrowed it, closing that panel at the end of this method handles the rect.
             if (OrbitCamera.rect.width == 1f) {
 
                 float CalculatedCamRectWidth = 1 - FullDescriptionPanelWidth/Screen.width * UICanvasScale.x;
